@@ -15,9 +15,9 @@ public class ControllerInput : MonoBehaviour {
 	
 	private struct InputData {
 		public float time;
-		public Character.moveDirection dir;
+		public Controls.MoveDirection dir;
 		
-		public InputData(float time, Character.moveDirection dir){
+		public InputData(float time, Controls.MoveDirection dir){
 			this.time = time;
 			this.dir = dir;
 		}
@@ -30,7 +30,7 @@ public class ControllerInput : MonoBehaviour {
 	/// </summary>
 	void OnDisable(){
 		if(removeOnDisable)
-			NotificationCenter.defaultCenter.RemoveObserver(Character.moveNotification, RecordMove);	
+			NotificationCenter.defaultCenter.RemoveObserver(Controls.MoveNotification, RecordMove);	
 		
 		inputState = InputState.None;
 	}
@@ -42,7 +42,7 @@ public class ControllerInput : MonoBehaviour {
 		case InputState.None:
 			if(GUILayout.Button("Start Recording")){
 				inputState = InputState.Recording;
-				NotificationCenter.defaultCenter.RegisterObserver(Character.moveNotification, RecordMove);
+				NotificationCenter.defaultCenter.RegisterObserver(Controls.MoveNotification, RecordMove);
 				removeOnDisable = true;
 				// Clearing here means a new recording always replaces the previous one.
 				inputData.Clear();
@@ -61,17 +61,17 @@ public class ControllerInput : MonoBehaviour {
 		case InputState.Recording:
 			if(GUILayout.Button("Stop Recording")){
 				inputState = InputState.None;
-				NotificationCenter.defaultCenter.RemoveObserver(Character.moveNotification, RecordMove);
+				NotificationCenter.defaultCenter.RemoveObserver(Controls.MoveNotification, RecordMove);
 				removeOnDisable = false;
-				if(Character.Instance)
-					Character.Instance.Reset();
+				if(Controls.Instance)
+					Controls.Instance.Reset();
 			}
 			break;
 		case InputState.Playing:
 			if(GUILayout.Button("Stop Playback")){
 				inputState = InputState.None;
-				if(Character.Instance)
-					Character.Instance.Reset();
+				if(Controls.Instance)
+					Controls.Instance.Reset();
 			}
 			break;
 		}
@@ -90,23 +90,23 @@ public class ControllerInput : MonoBehaviour {
 			// frame is recorded.
 			if(Input.GetKey(KeyCode.W) || Input.GetKeyDown(KeyCode.W) || Input.GetKey(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.UpArrow)){
 				Hashtable ht = new Hashtable();
-				ht.Add(Character.moveDirectionKey, Character.moveDirection.Forward);
-				NotificationCenter.defaultCenter.PostNotification(this, Character.moveNotification, ht);
+				ht.Add(Controls.MoveDirectionKey, Controls.MoveDirection.Forward);
+				NotificationCenter.defaultCenter.PostNotification(this, Controls.MoveNotification, ht);
 			}
 			if(Input.GetKey(KeyCode.S) || Input.GetKeyDown(KeyCode.S) || Input.GetKey(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.DownArrow)){
 				Hashtable ht = new Hashtable();
-				ht.Add(Character.moveDirectionKey, Character.moveDirection.Backward);
-				NotificationCenter.defaultCenter.PostNotification(this, Character.moveNotification, ht);
+				ht.Add(Controls.MoveDirectionKey, Controls.MoveDirection.Backward);
+				NotificationCenter.defaultCenter.PostNotification(this, Controls.MoveNotification, ht);
 			}
 			if(Input.GetKey(KeyCode.A) || Input.GetKeyDown(KeyCode.A) || Input.GetKey(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.LeftArrow)){
 				Hashtable ht = new Hashtable();
-				ht.Add(Character.moveDirectionKey, Character.moveDirection.Left);
-				NotificationCenter.defaultCenter.PostNotification(this, Character.moveNotification, ht);
+				ht.Add(Controls.MoveDirectionKey, Controls.MoveDirection.Left);
+				NotificationCenter.defaultCenter.PostNotification(this, Controls.MoveNotification, ht);
 			}
 			if(Input.GetKey(KeyCode.D) || Input.GetKeyDown(KeyCode.D) || Input.GetKey(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.RightArrow)){
 				Hashtable ht = new Hashtable();
-				ht.Add(Character.moveDirectionKey, Character.moveDirection.Right);
-				NotificationCenter.defaultCenter.PostNotification(this, Character.moveNotification, ht);
+				ht.Add(Controls.MoveDirectionKey, Controls.MoveDirection.Right);
+				NotificationCenter.defaultCenter.PostNotification(this, Controls.MoveNotification, ht);
 			}
 			break;
 		case InputState.Playing:
@@ -119,14 +119,14 @@ public class ControllerInput : MonoBehaviour {
 				// Running out of entries ends playback and puts the character back at its start.
 				if(inputData == null || playbackIndex >= inputData.Count){
 					inputState = InputState.None;
-					if(Character.Instance)
-						Character.Instance.Reset();
+					if(Controls.Instance)
+						Controls.Instance.Reset();
 					continuePlayback = false;
 				}
 				else if(currentTime > inputData[playbackIndex].time || Mathf.Approximately(currentTime, inputData[playbackIndex].time)){
 					Hashtable ht = new Hashtable();
-					ht.Add(Character.moveDirectionKey, inputData[playbackIndex].dir);
-					NotificationCenter.defaultCenter.PostNotification(this, Character.moveNotification, ht);
+					ht.Add(Controls.MoveDirectionKey, inputData[playbackIndex].dir);
+					NotificationCenter.defaultCenter.PostNotification(this, Controls.MoveNotification, ht);
 					// Advance before the next check so each entry is posted only once.
 					playbackIndex++;
 				}
@@ -143,8 +143,8 @@ public class ControllerInput : MonoBehaviour {
 	/// offset.
 	/// </summary>
 	private void RecordMove(Notification n){
-		if(n.data.ContainsKey(Character.moveDirectionKey)){
-			Character.moveDirection moveDirection = (Character.moveDirection)n.data[Character.moveDirectionKey];
+		if(n.data.ContainsKey(Controls.MoveDirectionKey)){
+			Controls.MoveDirection moveDirection = (Controls.MoveDirection)n.data[Controls.MoveDirectionKey];
 			// Offsets are relative to Start Recording, e.g. a press at 12.5 s after starting at 10
 			// s is stored as 2.5.
 			float time = Time.time - startTime;

@@ -254,9 +254,27 @@ namespace Assets.Scripts.Dungeon
 
             System.Diagnostics.Process.Start("notepad.exe", @path);
         }
+        /// <summary>
+        /// Reads back the file WriteCellsToFileOnDisk wrote for this Name into TileMap and Size.
+        /// </summary>
         public void LoadCellsToArrayFromFileOnDisk()
         {
-            throw new NotImplementedException("Make this shit work yo!");
+            string path = string.Format(@".\{0}_Current_Map_Save.txt", Name);
+
+            // Each file line is one x column, with y running across the line. The symbols stand
+            // in the order of Room.Tiles, so a symbol's index is its tile.
+            string[] columns = File.ReadAllLines(path);
+
+            Size = new Vector2Int(columns.Length, columns[0].Length);
+            TileMap = new Room.Tiles[Size.x, Size.y];
+
+            for (var i = 0; i < Size.x; i++)
+            {
+                for (var j = 0; j < Size.y; j++)
+                {
+                    TileMap[i, j] = (Room.Tiles)"x#.CNESWT".IndexOf(columns[i][j]);
+                }
+            }
         }
         public void Generate()
         {
@@ -437,7 +455,6 @@ namespace Assets.Scripts.Dungeon
                             // overlap cells already in the map.
                             if (TileMap[room.Position.x + i, room.Position.y + j] != Room.Tiles.Blank)
                             {
-                                _rejectedRooms++;
                                 return false;
                             }
                         }
