@@ -619,7 +619,7 @@ namespace Assets.Scripts.Dungeon
                             break;
 
                         default:
-                            throw new NotImplementedException(string.Format("Tile type: {0}, does not exist yet", TileMap[i, j]));
+                            throw new NotImplementedException(string.Format("Tile type: {0}, does not exist yet", currentRoom._tiles[i, j]));
                     }
                 }
             }
