@@ -191,14 +191,10 @@ namespace Assets.Scripts.Dungeon
         public void WriteCellsToFileOnDisk()
         {
             string player = null;
-            string current = "Current";
-            string map = "Map";
-            string save = "Save";
-            string time = DateTime.Now.ToString("HH:MM:SS tt");
 
             // The path is relative to the process working directory, and the file is named after
             // the dungeon's Name.
-            string path = string.Format(@".\{0}_{1}_{2}_{3}.txt", Name, current, map, save);
+            string path = string.Format(@".\{0}_Current_Map_Save.txt", Name);
 
             // Rows are appended one at a time below, so any old file is deleted first to avoid
             // adding to it.
@@ -252,7 +248,7 @@ namespace Assets.Scripts.Dungeon
                 player = null;
             }
 
-            System.Diagnostics.Process.Start("notepad.exe", @path);
+            System.Diagnostics.Process.Start("notepad.exe", path);
         }
         /// <summary>
         /// Reads back the file WriteCellsToFileOnDisk wrote for this Name into TileMap and Size.
