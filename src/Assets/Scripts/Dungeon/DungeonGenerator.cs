@@ -175,22 +175,22 @@ namespace Assets.Scripts.Dungeon
         /// </summary>
         public void PrintCurrentCellMap()
         {
-            string player = null;
+            string column = null;
 
             for (int i = 0; i < Size.x; i++)
             {
                 for (int j = 0; j < Size.y; j++)
                 {
-                    player += TileMap[i, j];
+                    column += TileMap[i, j];
                 }
 
-                Console.Write(player);
-                player = null;
+                Console.Write(column);
+                column = null;
             }
         }
         public void WriteCellsToFileOnDisk()
         {
-            string player = null;
+            string column = null;
 
             // The path is relative to the process working directory, and the file is named after
             // the dungeon's Name.
@@ -210,42 +210,42 @@ namespace Assets.Scripts.Dungeon
                     switch (TileMap[i, j])
                     {
                         case Room.Tiles.Blank:
-                            player += "x";
+                            column += "x";
                             break;
                         case Room.Tiles.Wall:
-                            player += "#";
+                            column += "#";
                             break;
                         case Room.Tiles.Floor:
-                            player += ".";
+                            column += ".";
                             break;
                         case Room.Tiles.Corner:
-                            player += "C";
+                            column += "C";
                             break;
                         case Room.Tiles.NWall:
-                            player += "N";
+                            column += "N";
                             break;
                         case Room.Tiles.EWall:
-                            player += "E";
+                            column += "E";
                             break;
                         case Room.Tiles.SWall:
-                            player += "S";
+                            column += "S";
                             break;
                         case Room.Tiles.WWall:
-                            player += "W";
+                            column += "W";
                             break;
 
                         case Room.Tiles.TestBlock:
-                            player += "T";
+                            column += "T";
                             break;
 
                         default:
-                            player += "!";
+                            column += "!";
                             break;
                     }
                 }
 
-                File.AppendAllText(path, player + "\n");
-                player = null;
+                File.AppendAllText(path, column + "\n");
+                column = null;
             }
 
             System.Diagnostics.Process.Start("notepad.exe", path);
