@@ -484,21 +484,21 @@ namespace Assets.Scripts.Dungeon
 
             // These keys must match the names DrawRoom gives its tiles. If a door cell has no
             // drawn tile at this point, the dictionary lookup throws.
-            var room1 = _tileObjects[string.Format("X:{0}_Y:{1}_Z:{2}", room.DoorPosition1.x, 0, room.DoorPosition1.y)];
-            var room2 = _tileObjects[string.Format("X:{0}_Y:{1}_Z:{2}", room.DoorPosition2.x, 0, room.DoorPosition2.y)];
+            var doorTile1 = _tileObjects[string.Format("X:{0}_Y:{1}_Z:{2}", room.DoorPosition1.x, 0, room.DoorPosition1.y)];
+            var doorTile2 = _tileObjects[string.Format("X:{0}_Y:{1}_Z:{2}", room.DoorPosition2.x, 0, room.DoorPosition2.y)];
 
-            var room3 = _tileObjects[string.Format("X:{0}_Y:{1}_Z:{2}", room.DoorPositionForLinkedRoom1.x, 0, room.DoorPositionForLinkedRoom1.y)];
-            var room4 = _tileObjects[string.Format("X:{0}_Y:{1}_Z:{2}", room.DoorPositionForLinkedRoom2.x, 0, room.DoorPositionForLinkedRoom2.y)];
+            var linkedDoorTile1 = _tileObjects[string.Format("X:{0}_Y:{1}_Z:{2}", room.DoorPositionForLinkedRoom1.x, 0, room.DoorPositionForLinkedRoom1.y)];
+            var linkedDoorTile2 = _tileObjects[string.Format("X:{0}_Y:{1}_Z:{2}", room.DoorPositionForLinkedRoom2.x, 0, room.DoorPositionForLinkedRoom2.y)];
 
-            var rooms = new GameObject[] {room1, room2, room3, room4};
+            var doorTiles = new GameObject[] {doorTile1, doorTile2, linkedDoorTile1, linkedDoorTile2};
 
-            foreach (var room5 in rooms)
+            foreach (var doorTile in doorTiles)
             {
-                room5.AddComponent("DestroyOnLoad");
+                doorTile.AddComponent("DestroyOnLoad");
 
                 // Removing the entry frees that position key for a later tile. Without this,
                 // Dictionary.Add in DrawRoom would throw on the duplicate name.
-                _tileObjects.Remove(room5.name);
+                _tileObjects.Remove(doorTile.name);
             }
         }
         private IEnumerator DrawRoom(Room currentRoom)
